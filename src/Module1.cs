@@ -139,11 +139,11 @@ internal class Module1 {
         cb.EndText();
         cb.EndLayer();
       }
-      ((PdfDictionary)gs).Clear();
-      ((PdfDictionary)WatermarkLayer).Clear();
       // The stamper must close before the stream, because closing it is what writes the output;
       // the reader is closed last.
       stamper.Close();
+      ((PdfDictionary)gs).Clear();
+      ((PdfDictionary)WatermarkLayer).Clear();
       fs.Close();
       reader.Close();
       
@@ -210,9 +210,9 @@ internal class Module1 {
           cb.EndLayer();
         }
 
+      stamper.Close();
       ((PdfDictionary)gs).Clear();
       ((PdfDictionary)WatermarkLayer).Clear();
-      stamper.Close();
       fs.Close();
       reader.Close();
       return true;

@@ -51,13 +51,16 @@ public unsafe class WaterMarkTests {
     }
 
     [Fact]
-    public void ImageWaterMarkDrawsTheImageInTheLayerOnEveryPage() {
+    public void ImageWaterMarkDrawsTheImageInTheNamedLayerAtItsOpacity() {
         fixed (char* input = "input.pdf", output = "image.pdf", image = "image.png")
             Assert.True(Module1.AddImageWaterMark(input, output, image, 100, 100, 0.5f, 1000, 0.3f));
         foreach (string page in Pages("image.pdf")) {
             Assert.Contains("/OC", page);
             Assert.Contains(" Do", page);
         }
+        string file = File.ReadAllText("image.pdf", Encoding.Latin1);
+        Assert.Contains("/ca 0.3", file);
+        Assert.Contains("/Name(WatermarkLayer)", file);
     }
 
     [Fact]
