@@ -53,10 +53,11 @@ internal class Module1 {
       szFontFilePath = new string (pcszFontFilePath);
       waterMarkName = new string(pcszWaterMarkContent);
       reader = new PdfReader(szWaterFilePath);
+      try {
       fs = new FileStream(szWaterString, FileMode.Create, FileAccess.Write, FileShare.None);
       stamper = new PdfStamper(reader, fs);
       // Each call creates a layer named "WatermarkLayer"; DeleteWaterMark later empties any
-      // content stream that mentions /OC, which these layered marks produce.
+      // content stream that marks content with a layer of that name.
       WatermarkLayer = new PdfLayer("WatermarkLayer", stamper.Writer);   //第一个参数是ocg的名字 第二个参数直接写就可以了
       gs = new PdfGState();
       gs.FillOpacity = fFillOpacity;
@@ -83,10 +84,10 @@ internal class Module1 {
         realPageSize = reader.GetPageSize(i);
         cb = stamper.GetOverContent(i);
         cb.BeginLayer(WatermarkLayer);
+        cb.SetGState(gs);
         cb.BeginText();
         // The colour is a spot colour named after the watermark text, so the text doubles as the
-        // colorant name. The gs created above is never applied to the page here; opacity is passed
-        // only as the tint argument.
+        // colorant name. Besides the gs above, the opacity is also passed as the tint argument.
         cb.SetColorFill(pdfSpotColor, fFillOpacity); 
         cb.SetFontAndSize(baseFont, fFontSize);
 
@@ -144,8 +145,10 @@ internal class Module1 {
       stamper.Close();
       ((PdfDictionary)gs).Clear();
       ((PdfDictionary)WatermarkLayer).Clear();
-      fs.Close();
+      } finally {
+      if (fs != null) fs.Close();
       reader.Close();
+      }
       
       // Returns true whenever no exception escapes; failures surface as exceptions, not as false.
       return true;
@@ -186,6 +189,7 @@ internal class Module1 {
 
 
         reader = new PdfReader(szWaterMark);
+        try {
         fs = new FileStream(szOutputPath, FileMode.Create, FileAccess.Write, FileShare.None);
         stamper = new PdfStamper(reader, fs);
         WatermarkLayer = new PdfLayer("WatermarkLayer", stamper.Writer);
@@ -213,8 +217,10 @@ internal class Module1 {
       stamper.Close();
       ((PdfDictionary)gs).Clear();
       ((PdfDictionary)WatermarkLayer).Clear();
-      fs.Close();
+      } finally {
+      if (fs != null) fs.Close();
       reader.Close();
+      }
       return true;
      }
 
@@ -223,9 +229,11 @@ internal class Module1 {
 
         PdfReader reader = null;
         PdfDictionary page = null;
+        PdfDictionary properties = null;
         PdfArray array = null;
         PRStream content = null;
         bool bEdit;
+        bool bMark;
         int i;
         int j;
         string strContent;
@@ -259,13 +267,19 @@ internal class Module1 {
           // Only pages whose /Contents is an array are examined; a page with a single content
           // stream is never changed.
           array = page.GetAsArray(PdfName.CONTENTS);
+          properties = page.GetAsDict(PdfName.RESOURCES)?.GetAsDict(PdfName.PROPERTIES);
           if (array != null) {
             for (j = 0; j < array.Size; j++) {
               content = (PRStream)array.GetAsStream(j);//PdfArray.GetAsStream
               ascEncoding = new System.Text.ASCIIEncoding();
               strContent = ascEncoding.GetString(PdfReader.GetStreamBytes(content));
+              // Only a stream that marks content with a layer named "WatermarkLayer" matches.
+              bMark = false;
+              if (properties != null)
+                foreach (PdfName key in properties.Keys)
+                  bMark |= strContent.IndexOf("/OC " + key + " BDC") >= 0 && properties.GetAsDict(key).GetAsString(PdfName.NAME)?.ToString() == "WatermarkLayer";
               //匹配到OC
-              if (strContent != null && strContent.IndexOf("/OC") >= 0) {
+              if (strContent != null && bMark) {
                   bEdit = true;
                 //清除
                 ((PdfDictionary)content).Put(PdfName.LENGTH, new PdfNumber(0));

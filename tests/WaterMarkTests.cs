@@ -37,11 +37,14 @@ public unsafe class WaterMarkTests {
     [InlineData(5, 0)]
     public void TextWaterMarkDrawsItsGridInTheLayerOnEveryPage(int nGongGe, int copies) {
         foreach (string page in AddText("text" + nGongGe + ".pdf", nGongGe, true)) {
-            Assert.Contains("/OC", page);
-            // The page's own text is one Tj more.
+            // The page's own text, in a layer of its own, is one BDC and one Tj more.
+            Assert.Equal(2, Count(page, "BDC"));
             Assert.Equal(copies + 1, Count(page, "Tj"));
             Assert.Equal(0, Count(page, Slanted));
         }
+        string file = File.ReadAllText("text" + nGongGe + ".pdf", Encoding.Latin1);
+        Assert.Contains("/ca 0.5", file);
+        Assert.Contains("/Name(WatermarkLayer)", file);
     }
 
     [Fact]
@@ -55,7 +58,7 @@ public unsafe class WaterMarkTests {
         fixed (char* input = "input.pdf", output = "image.pdf", image = "image.png")
             Assert.True(Module1.AddImageWaterMark(input, output, image, 100, 100, 0.5f, 1000, 0.3f));
         foreach (string page in Pages("image.pdf")) {
-            Assert.Contains("/OC", page);
+            Assert.Equal(2, Count(page, "BDC"));
             Assert.Contains(" Do", page);
         }
         string file = File.ReadAllText("image.pdf", Encoding.Latin1);
@@ -64,12 +67,12 @@ public unsafe class WaterMarkTests {
     }
 
     [Fact]
-    public void DeleteWaterMarkEmptiesTheMarkedStreams() {
+    public void DeleteWaterMarkEmptiesTheMarkedStreamsAndKeepsThePagesOwnLayer() {
         AddText("marked.pdf", 9, true);
         fixed (char* input = "marked.pdf", output = "deleted.pdf")
             Assert.True(Module1.DeleteWaterMark(input, output));
         foreach (string page in Pages("deleted.pdf")) {
-            Assert.DoesNotContain("/OC", page);
+            Assert.Equal(1, Count(page, "BDC"));
             Assert.Equal(1, Count(page, "Tj"));
         }
     }

@@ -2,6 +2,7 @@
 // src/Module1.cs calls, in iTextSharp 5's namespaces, each handing on to the served package
 // iTextSharp.LGPLv2.Core (the LGPL port of iTextSharp 4.1.6), where the work is done.
 extern alias Lgpl;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using P = Lgpl::iTextSharp.text.pdf;
@@ -41,18 +42,27 @@ namespace iTextSharp.text.pdf
     {
         internal readonly P.PdfObject Port;
         internal PdfObject(P.PdfObject port) { Port = port; }
+        public override string ToString() => Port.ToString();
     }
 
     public class PdfName : PdfObject
     {
         public static readonly PdfName CONTENTS = new PdfName(P.PdfName.Contents);
         public static readonly PdfName LENGTH = new PdfName(P.PdfName.LENGTH);
-        private PdfName(P.PdfName port) : base(port) { }
+        public static readonly PdfName NAME = new PdfName(P.PdfName.Name);
+        public static readonly PdfName PROPERTIES = new PdfName(P.PdfName.Properties);
+        public static readonly PdfName RESOURCES = new PdfName(P.PdfName.Resources);
+        internal PdfName(P.PdfName port) : base(port) { }
     }
 
     public class PdfNumber : PdfObject
     {
         public PdfNumber(int value) : base(new P.PdfNumber(value)) { }
+    }
+
+    public class PdfString : PdfObject
+    {
+        internal PdfString(P.PdfString port) : base(port) { }
     }
 
     public class PdfArray : PdfObject
@@ -78,6 +88,20 @@ namespace iTextSharp.text.pdf
             var array = Dictionary.GetAsArray((P.PdfName)key.Port);
             return array == null ? null : new PdfArray(array);
         }
+
+        public PdfDictionary GetAsDict(PdfName key)
+        {
+            var dictionary = Dictionary.GetAsDict((P.PdfName)key.Port);
+            return dictionary == null ? null : new PdfDictionary(dictionary);
+        }
+
+        public PdfString GetAsString(PdfName key)
+        {
+            var text = Dictionary.GetAsString((P.PdfName)key.Port);
+            return text == null ? null : new PdfString(text);
+        }
+
+        public IEnumerable<PdfName> Keys => Dictionary.Keys.Select(key => new PdfName(key));
 
         public void Put(PdfName key, PdfObject value) => Dictionary.Put((P.PdfName)key.Port, value.Port);
     }
@@ -152,7 +176,8 @@ namespace iTextSharp.text.pdf
     public class PdfStamper
     {
         private readonly P.PdfStamper Port;
-        public PdfStamper(PdfReader reader, Stream os) { Port = new P.PdfStamper(reader.Port, os); }
+        // Reading the layers keeps the document's own ones listed beside those added.
+        public PdfStamper(PdfReader reader, Stream os) { Port = new P.PdfStamper(reader.Port, os); Port.GetPdfLayers(); }
         public PdfWriter Writer => new PdfWriter(Port.Writer);
         public PdfContentByte GetOverContent(int pageNum) => new PdfContentByte(Port.GetOverContent(pageNum));
         public void Close() => Port.Close();
