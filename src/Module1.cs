@@ -12,7 +12,7 @@ internal class Module1 {
       int p;
       float d ;//斜形展示的角度
       PdfReader reader;
-      string waterMarkName;
+      string szWaterMarkContent;
       int i, j, k,m;
       PdfStamper stamper;
       float heightpos=0, widthpos=0;
@@ -27,14 +27,14 @@ internal class Module1 {
       PdfSpotColor pdfSpotColor;
       BaseColor baseColor;
       BaseFont baseFont;
-      string szWaterString ;
-      string szWaterFilePath;
+      string szOutputPath ;
+      string szInputPath;
       string szFontFilePath ;
 
-      szWaterFilePath =null;
-      szWaterString =null;
+      szInputPath =null;
+      szOutputPath =null;
       szFontFilePath =null;
-      waterMarkName =null;
+      szWaterMarkContent =null;
       reader =null;
       fs=null;
       stamper=null;
@@ -46,15 +46,13 @@ internal class Module1 {
       realPageSize=null;
       cb=null;
 
-      // The input path is held in szWaterFilePath and the output path in szWaterString; the names
-      // do not match their contents.
-      szWaterFilePath = new string (pcszInputFilePath);
-      szWaterString = new string (pcszOutputFilePath);
+      szInputPath = new string (pcszInputFilePath);
+      szOutputPath = new string (pcszOutputFilePath);
       szFontFilePath = new string (pcszFontFilePath);
-      waterMarkName = new string(pcszWaterMarkContent);
-      reader = new PdfReader(szWaterFilePath);
+      szWaterMarkContent = new string(pcszWaterMarkContent);
+      reader = new PdfReader(szInputPath);
       try {
-      fs = new FileStream(szWaterString, FileMode.Create, FileAccess.Write, FileShare.None);
+      fs = new FileStream(szOutputPath, FileMode.Create, FileAccess.Write, FileShare.None);
       stamper = new PdfStamper(reader, fs);
       // Each call creates a layer named "WatermarkLayer"; DeleteWaterMark later empties any
       // content stream that marks content with a layer of that name.
@@ -63,7 +61,7 @@ internal class Module1 {
       gs.FillOpacity = fFillOpacity;
       baseFont = BaseFont.CreateFont(szFontFilePath, BaseFont.IDENTITY_H, true);
       baseColor = new BaseColor(nColorR, nColorG, nColorB);
-      pdfSpotColor = new PdfSpotColor(waterMarkName, baseColor);
+      pdfSpotColor = new PdfSpotColor(szWaterMarkContent, baseColor);
 
       p = 0;//横行
       d = 0;
@@ -107,7 +105,7 @@ internal class Module1 {
         {
             x = widthpos + (float)(w / 2.0) ;
             y = heightpos + (float)(h / 2.0);
-            cb.ShowTextAligned(PdfContentByte.ALIGN_CENTER, waterMarkName, x, y, d);//输出字符
+            cb.ShowTextAligned(PdfContentByte.ALIGN_CENTER, szWaterMarkContent, x, y, d);//输出字符
         }
         else if(nGongGe == 4)
           {
@@ -118,7 +116,7 @@ internal class Module1 {
                     x = (float)( widthpos + (float)j* w/2.0) + (float)(w / 4.0);
                     y = (float)( heightpos + (float)k*h/2.0) + (float)(h / 4.0);
                     //该方法设置一段文字在一个矩形内的视觉效果。它可以接受旋转，对齐，使它可以用很少代码量实现文档中任意位置的输出
-                    cb.ShowTextAligned(PdfContentByte.ALIGN_CENTER, waterMarkName, x, y, d);//输出字符
+                    cb.ShowTextAligned(PdfContentByte.ALIGN_CENTER, szWaterMarkContent, x, y, d);//输出字符
                 }
             }
         }
@@ -131,7 +129,7 @@ internal class Module1 {
                     // 520 after the offset.
                     x = (float)(widthpos + (float)w / 6.0 + (float)k * w / 3.0);
                     y = (float)(heightpos + (float)h / 6.0 + (float)m * h / 3.0);
-                    cb.ShowTextAligned(PdfContentByte.ALIGN_CENTER, waterMarkName, x, y, d);
+                    cb.ShowTextAligned(PdfContentByte.ALIGN_CENTER, szWaterMarkContent, x, y, d);
                 }
             }
         }
@@ -166,11 +164,11 @@ internal class Module1 {
         PdfGState gs;
         PdfStamper stamper;
         FileStream fs;
-        string szWaterMark;
+        string szInputPath;
         string szOutputPath;
         string szImagePath;
 
-        szWaterMark = null;
+        szInputPath = null;
         szOutputPath = null;
         szImagePath = null;
         reader = null;
@@ -181,14 +179,14 @@ internal class Module1 {
         img = null;
         cb = null;
 
-        szWaterMark = new string(pcszInputFilePath);
+        szInputPath = new string(pcszInputFilePath);
         szOutputPath = new string(pcszOutputFilePath);
         szImagePath = new string(pcszImagePath);
 
 
 
 
-        reader = new PdfReader(szWaterMark);
+        reader = new PdfReader(szInputPath);
         try {
         fs = new FileStream(szOutputPath, FileMode.Create, FileAccess.Write, FileShare.None);
         stamper = new PdfStamper(reader, fs);
