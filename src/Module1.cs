@@ -21,9 +21,9 @@ internal class Module1 {
       PdfLayer  WatermarkLayer;
       FileStream fs;
       
-      float fPosXBasla = 20;
-      float fPosYBasla = 20;
-      int nToplamPages = 0;
+      float fOffsetY = 20;
+      float fOffsetX = 20;
+      int nPageCount = 0;
       PdfSpotColor pdfSpotColor;
       BaseColor baseColor;
       BaseFont baseFont;
@@ -76,9 +76,9 @@ internal class Module1 {
           d = 45;
       }
 
-      nToplamPages = reader.NumberOfPages;
+      nPageCount = reader.NumberOfPages;
 
-      for (i = 1; i <= nToplamPages; i++) {
+      for (i = 1; i <= nPageCount; i++) {
         realPageSize = reader.GetPageSize(i);
         cb = stamper.GetOverContent(i);
         cb.BeginLayer(WatermarkLayer);
@@ -97,8 +97,8 @@ internal class Module1 {
         y = 0;
         // Both offsets are 20, so every grid position is shifted 20 points right and up from the
         // exact cell centre.
-        widthpos = fPosYBasla;
-        heightpos = fPosXBasla;
+        widthpos = fOffsetX;
+        heightpos = fOffsetY;
         // Any nGongGe other than 1, 4 or 9 draws nothing, but each page still receives an empty
         // layer and text block.
         if (nGongGe == 1)
