@@ -9,7 +9,6 @@ internal class Module1 {
     internal static unsafe bool AddTextWaterMark(char* pcszInputFilePath, char* pcszOutputFilePath, char* pcszWaterMarkContent, char* pcszFontFilePath, float fFontSize, int nColorR, int nColorG, int nColorB, int nGongGe, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bDisplayType, float fFillOpacity) {
        PdfContentByte cb;
       float x, y, w, h;
-      int p;
       float d ;//斜形展示的角度
       PdfReader reader;
       string szWaterMarkContent;
@@ -63,16 +62,12 @@ internal class Module1 {
       baseColor = new BaseColor(nColorR, nColorG, nColorB);
       pdfSpotColor = new PdfSpotColor(szWaterMarkContent, baseColor);
 
-      p = 0;//横行
-      d = 0;
-      // True draws level text; false draws text slanted at 45 degrees. p is set but not read
-      // afterwards.
+      d = 0;//横行
+      // True draws level text; false draws text slanted at 45 degrees.
       if (bDisplayType == true) { 
-          p = 1;
           d = 0;
       }  else
       {
-          p = 0;
           d = 45;
       }
 
