@@ -108,8 +108,8 @@ internal class Module1 {
                 for (k = 0; k < 2; k++) {
                     // Four cells are centred at quarter points: on a 600 by 800 page, x is 170 or
                     // 470 and y is 220 or 620 after the offset.
-                    x = (float)( widthpos + j * w / 2.0) + (float)(w / 4.0);
-                    y = (float)( heightpos + k * h / 2.0) + (float)(h / 4.0);
+                    x = (float)( widthpos + (float)j* w/2.0) + (float)(w / 4.0);
+                    y = (float)( heightpos + (float)k*h/2.0) + (float)(h / 4.0);
                     //该方法设置一段文字在一个矩形内的视觉效果。它可以接受旋转，对齐，使它可以用很少代码量实现文档中任意位置的输出
                     cb.ShowTextAligned(PdfContentByte.ALIGN_CENTER, szWaterMarkContent, x, y, d);//输出字符
                 }
@@ -122,8 +122,8 @@ internal class Module1 {
                 {
                     // Nine cells are centred at sixths: on a 600 point wide page, x is 120, 320 or
                     // 520 after the offset.
-                    x = (float)(widthpos + w / 6.0 + k * w / 3.0);
-                    y = (float)(heightpos + h / 6.0 + m * h / 3.0);
+                    x = (float)(widthpos + (float)w / 6.0 + (float)k * w / 3.0);
+                    y = (float)(heightpos + (float)h / 6.0 + (float)m * h / 3.0);
                     cb.ShowTextAligned(PdfContentByte.ALIGN_CENTER, szWaterMarkContent, x, y, d);
                 }
             }
@@ -136,8 +136,8 @@ internal class Module1 {
       // The stamper must close before the stream, because closing it is what writes the output;
       // the reader is closed last.
       stamper.Close();
-      gs.Clear();
-      WatermarkLayer.Clear();
+      ((PdfDictionary)gs).Clear();
+      ((PdfDictionary)WatermarkLayer).Clear();
       } finally {
       if (fs != null) fs.Close();
       reader.Close();
@@ -208,8 +208,8 @@ internal class Module1 {
         }
 
       stamper.Close();
-      gs.Clear();
-      WatermarkLayer.Clear();
+      ((PdfDictionary)gs).Clear();
+      ((PdfDictionary)WatermarkLayer).Clear();
       } finally {
       if (fs != null) fs.Close();
       reader.Close();
@@ -235,6 +235,10 @@ internal class Module1 {
 
         szInputPath = null;
         szOutputPath = null;
+        reader = null;
+        page = null;
+        array = null;
+        content = null;
         FileStream msStream ;
         PdfStamper stamper;
 
@@ -278,7 +282,7 @@ internal class Module1 {
         // path is left untouched.
         if (bEdit) {
           msStream = new FileStream(szOutputPath, FileMode.Create, FileAccess.Write, FileShare.None);
-          stamper = new PdfStamper(reader, msStream);
+          stamper = new PdfStamper(reader, (Stream)msStream);
           stamper.Close();
           msStream.Close();
         }
